@@ -1,0 +1,140 @@
+using System;
+using System.Text;
+using System.Security.Cryptography;
+using UnityEngine;
+
+public class DGCipher
+{
+    public const string XorKey = "XOR_KEY_PLACEHOLDER";
+
+    public static RijndaelManaged CreateJigndael()
+    {
+        string key = "PLACEHOLDER_KEY1";
+        string iv = "fedcba9876543210";
+
+        RijndaelManaged jigndael = new RijndaelManaged();
+
+        jigndael.Mode = CipherMode.CBC;
+        jigndael.Padding = PaddingMode.PKCS7;
+        jigndael.KeySize = 128;
+        jigndael.BlockSize = 128;
+        jigndael.Key = Encoding.UTF8.GetBytes(key);
+        jigndael.IV = Encoding.UTF8.GetBytes(iv);
+
+        return jigndael;
+    }
+    
+    public static string EncryptParam(string text)
+    {
+        string xorString = DGMisc.EncodeBase64(text);
+        string result = EncryptAES(xorString);
+
+        return result;
+    }
+
+    #region AES
+
+    public static string EncryptAES(string text)
+    {
+        RijndaelManaged alg = CreateJigndael();
+
+        byte[] outBlock = null;
+        ICryptoTransform encryptor = null;
+
+        if (text == null)
+        {
+            text = string.Empty;
+        }
+
+        try
+        {
+            encryptor = alg.CreateEncryptor();
+
+            byte[] txt = new UTF8Encoding().GetBytes(text);
+            outBlock = encryptor.TransformFinalBlock(txt, 0, txt.Length);
+        }
+        catch (Exception ex)
+        {
+			Debug.LogError(ex.Message);
+            throw new ArgumentException("text is not a valid string!(Encrypt)", "text");
+        }
+        finally
+        {
+            if (alg != null)
+            {
+                alg.Clear();
+            }
+        }
+
+        return DGMisc.byte2Hex(outBlock);
+    }
+
+    public static string DecryptAES(string text)
+    {
+        RijndaelManaged alg = CreateJigndael();
+
+        byte[] outBlock = null;
+        ICryptoTransform decryptor = null;
+
+        if (text == null || text == string.Empty)
+        {
+            throw new ArgumentException("text is not null.");
+        }
+
+        try
+        {
+            decryptor = alg.CreateDecryptor();
+
+            byte[] txt = DGMisc.hex2Byte(text);
+            outBlock = decryptor.TransformFinalBlock(txt, 0, txt.Length);
+        }
+        catch (Exception ex)
+        {
+			Debug.LogError(ex.Message);
+            throw new ArgumentException("text is not a valid string!(Decrypt)", "text");
+        }
+        finally
+        {
+            if (alg != null)
+            {
+                alg.Clear();
+            }
+        }
+
+        return new UTF8Encoding().GetString(outBlock);
+    }
+
+    #endregion
+
+    #region XOR
+
+    static string xor(string source)
+    {
+        string key = XorKey;
+        string result = string.Empty;
+
+        for (int i = 0; i < source.Length; i++)
+        {
+            if (i > key.Length - 1)
+            {
+                key += key;
+            }
+
+            result += string.Format("{0}", source[i] ^ key[i]);
+        }
+
+        return result;
+    }
+
+    #endregion
+
+    public static string EncryptXOR(string text)
+    {
+        return DGMisc.EncodeBase64(xor(text));
+    }
+
+    public static string DecryptXOR(string text)
+    {
+        return xor(DGMisc.DecodeBase64(text));
+    }
+}
