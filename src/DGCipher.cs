@@ -120,7 +120,7 @@ public class DGCipher
                 key += key;
             }
 
-            result += string.Format("{0}", source[i] ^ key[i]);
+            result += (char)(source[i] ^ key[i]);
         }
 
         return result;

@@ -18,3 +18,11 @@ public class Define
     public static string AdMobSmallBannerKey = "ADMOB_SMALL_BANNER_UNIT_ID";
     public static string AdMobInterstitialKey = "ADMOB_INTERSTITIAL_UNIT_ID";
 }
+
+public enum GameType
+{
+    None,
+    Running,
+    Pause,
+    End,
+}

@@ -87,7 +87,7 @@ public class MainScript : MonoBehaviour
 
     public void OnTouchStart(Gesture g)
     {
-        if (Static._gameType != Static.GameType.Normal)
+        if (Static._gameType != GameType.Running)
         {
             return;
         }
@@ -120,7 +120,7 @@ public class MainScript : MonoBehaviour
 
     public void OnDrag(Gesture g)
     {
-        if (Static._gameType != Static.GameType.Normal)
+        if (Static._gameType != GameType.Running)
         {
             return;
         }
@@ -142,7 +142,7 @@ public class MainScript : MonoBehaviour
 
     public void OnTouchUp(Gesture g)
     {
-        if (Static._gameType != Static.GameType.Normal)
+        if (Static._gameType != GameType.Running)
         {
             return;
         }

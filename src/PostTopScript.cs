@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PostTopScript : MonoBehaviour
 {
-    public System.DateTime time;
+    public System.DateTime time = new System.DateTime(5000, 12, 31);
     public PostSideScript _leftPost;
     public PostSideScript _rightPost;
     
