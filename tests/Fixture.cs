@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using SimpleJSON;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +51,56 @@ public abstract class Fixture : IDisposable
         }
         Application.persistentDataPath = Data;
     }
+
+    protected string Screen;
+
+    protected MainScript Main => (MainScript)UnityEngine.Object.FindObjectOfType(typeof(MainScript));
+
+    protected Rigidbody2D NewestBall => Main._balls.GetChild(Main._balls.childCount - 1).GetComponent<Rigidbody2D>();
+
+    protected Vector3 Goal => Main._post.transform.position;
+
+    /// <summary>
+    /// Starts the host on the data folder, with the coins and best score saved first if given.
+    /// </summary>
+    protected void StartGame(int coins = 0, int best = 0)
+    {
+        if (coins > 0 || best > 0)
+        {
+            Static._coin = coins;
+            Static._bestScore = best;
+            Static.SaveUserData();
+            NewRun();
+        }
+        Host.Start(Data);
+        Screen = Host.Show();
+    }
+
+    protected string Do(params string[] actions)
+    {
+        foreach (string action in actions)
+        {
+            Screen = Host.Act(action);
+        }
+        return Screen;
+    }
+
+    protected void Throw() => Do("touch 400 300", "release 420 320");
+
+    /// <summary>
+    /// A throw that goes through the goal after the given contacts; gives the screen as the ball
+    /// leaves the bottom sensor, then lets it leave the goal and land.
+    /// </summary>
+    protected string Score(params string[] before)
+    {
+        Throw();
+        Do(before);
+        string scored = Do("enter top", "enter bottom", "exit bottom");
+        Do("exit goal", "wait 1", "hit floor", "wait 0.6");
+        return scored;
+    }
+
+    protected static JSONNode Saved() => JSON.Parse(DGMisc.DecodeBase64(DGCipher.DecryptAES(PlayerPrefs.GetString("UserData", ""))));
 
     public void Dispose()
     {
