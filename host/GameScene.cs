@@ -118,7 +118,7 @@ public static class GameScene
         ui._zombieGrid.gameObject.AddComponent<ZombieGridScript>();
         for (int i = 0; i < Slots; i++)
         {
-            Transform slot = Ui("character " + i, ui._zombieGrid).transform;
+            Transform slot = Ui("slot " + i, ui._zombieGrid).transform;
             Transform figure = Ui("figure", slot).transform;
             Part("head", figure);
             Part("body", figure);
@@ -126,7 +126,7 @@ public static class GameScene
             Part("hand", Part("arm", Ui("left", figure).transform));
             Part("leg", Ui("right leg", figure).transform);
             Part("leg", Ui("left leg", figure).transform);
-            Transform buy = Press("buy", slot, null).transform;
+            Transform buy = Press("character " + i, slot, null).transform;
             Picture("coin icon", buy);
             Label("price", buy);
             Label("use", buy, "", false);
@@ -140,8 +140,8 @@ public static class GameScene
         ui._backGrid.gameObject.AddComponent<BackGridScript>();
         for (int i = 0; i < Slots; i++)
         {
-            Transform slot = Picture("background " + i, ui._backGrid).transform;
-            Press("buy", slot, null);
+            Transform slot = Picture("slot " + i, ui._backGrid).transform;
+            Press("background " + i, slot, null);
             Picture("lock", slot);
             Label("price", slot);
             Picture("coin icon", slot);
