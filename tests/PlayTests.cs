@@ -271,3 +271,27 @@ public class EndTests : Fixture
         Assert.Equal(3, Static._score);
     }
 }
+
+public class PanelTests : Fixture
+{
+    [Fact]
+    public void TheStartAndEndPanelsBob()
+    {
+        StartGame();
+        Transform startBall = GameUIObject.Instance._startPanel.transform.GetChild(1), endBall = GameUIObject.Instance._endPanel.transform.GetChild(1);
+
+        Do("wait 1");
+        Assert.Equal(25f, startBall.localPosition.y, 0);
+        Do("wait 2");
+        Assert.Equal(25f, startBall.localPosition.y, 0);
+        Do("wait 1");
+        Assert.Equal(0f, startBall.localPosition.y, 0);
+
+        Do("start");
+        Throw();
+        Do("enter wall", "wait 0.75");
+        Assert.Equal(15f, endBall.localPosition.y, 0);
+        Do("wait 3");
+        Assert.Equal(15f, endBall.localPosition.y, 0);
+    }
+}
