@@ -52,7 +52,7 @@ public abstract class Fixture : IDisposable
         Application.persistentDataPath = Data;
     }
 
-    protected string Screen;
+    protected string View;
 
     protected MainScript Main => (MainScript)UnityEngine.Object.FindObjectOfType(typeof(MainScript));
 
@@ -73,16 +73,16 @@ public abstract class Fixture : IDisposable
             NewRun();
         }
         Host.Start(Data);
-        Screen = Host.Show();
+        View = Host.Show();
     }
 
     protected string Do(params string[] actions)
     {
         foreach (string action in actions)
         {
-            Screen = Host.Act(action);
+            View = Host.Act(action);
         }
-        return Screen;
+        return View;
     }
 
     protected void Throw() => Do("touch 400 300", "release 420 320");

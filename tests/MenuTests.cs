@@ -16,15 +16,15 @@ public class PauseTests : Fixture
         Do("enter top", "enter bottom", "exit bottom");
 
         Do("pause", "wait 2");
-        Assert.Contains("pause panel: [resume] | [home] | [pause-retry]", Screen);
-        Assert.Contains("clean shot Clean Shot!", Screen);
+        Assert.Contains("pause panel: [resume] | [home] | [pause-retry]", View);
+        Assert.Contains("clean shot Clean Shot!", View);
         Assert.NotNull(GameObject.Find("goal effect"));
         Do("touch 400 300");
         Assert.Equal(1, Main._balls.childCount);
 
         Do("resume", "wait 2");
-        Assert.DoesNotContain("pause panel", Screen);
-        Assert.DoesNotContain("Clean Shot", Screen);
+        Assert.DoesNotContain("pause panel", View);
+        Assert.DoesNotContain("Clean Shot", View);
         Assert.Null(GameObject.Find("goal effect"));
         Assert.Equal(GameType.Running, Static._gameType);
     }
@@ -39,8 +39,8 @@ public class PauseTests : Fixture
 
         Do("pause", "home");
 
-        Assert.Contains("start panel", Screen);
-        Assert.DoesNotContain("score", Screen);
+        Assert.Contains("start panel", View);
+        Assert.DoesNotContain("score", View);
         Assert.Equal((0, 0, 0, GameType.None, 1f), (Static._score, Static._throwCount, Static._gameCount, Static._gameType, Time.timeScale));
         Assert.Equal(0, Main._balls.childCount);
         Assert.DoesNotContain("Report score", Output.ToString());
@@ -57,7 +57,7 @@ public class PauseTests : Fixture
         Do("pause", "pause-retry");
 
         Assert.Equal((0, GameType.Running, 0), (Static._score, Static._gameType, Main._balls.childCount));
-        Assert.Contains("score 0 | [pause]", Screen);
+        Assert.Contains("score 0 | [pause]", View);
         Assert.Equal(2, Output.ToString().Split("interstitial ADMOB_INTERSTITIAL_UNIT_ID loaded").Length - 1);
     }
 
@@ -69,22 +69,22 @@ public class PauseTests : Fixture
         Assert.Equal(GameType.Pause, Static._gameType);
         Do("back");
         Assert.Equal(GameType.Running, Static._gameType);
-        Assert.DoesNotContain("pause panel", Screen);
+        Assert.DoesNotContain("pause panel", View);
         Throw();
         Do("enter wall", "back");
-        Assert.DoesNotContain("end panel", Screen);
-        Assert.Contains("start panel", Screen);
+        Assert.DoesNotContain("end panel", View);
+        Assert.Contains("start panel", View);
 
         Do("characters", "back");
-        Assert.DoesNotContain("character shop", Screen);
+        Assert.DoesNotContain("character shop", View);
         Do("backgrounds", "back");
-        Assert.DoesNotContain("background shop", Screen);
+        Assert.DoesNotContain("background shop", View);
         Do("settings", "back");
-        Assert.DoesNotContain("settings panel", Screen);
-        Assert.Contains("start panel", Screen);
+        Assert.DoesNotContain("settings panel", View);
+        Assert.Contains("start panel", View);
         Do("back");
-        Assert.Contains("quit panel: question Quit the game? | [quit]", Screen);
-        Assert.DoesNotContain("start panel", Screen);
+        Assert.Contains("quit panel: question Quit the game? | [quit]", View);
+        Assert.DoesNotContain("start panel", View);
     }
 }
 
@@ -96,24 +96,24 @@ public class ShopTests : Fixture
         StartGame(coins: 120);
 
         Do("characters");
-        Assert.Contains("character shop: coins 120 | [character 0] | use Current | [character 1] | <coin icon> | price 50 | [character 2] | <coin icon> | price 100 | [character 3] | <coin icon> | price 150", Screen);
+        Assert.Contains("character shop: coins 120 | [character 0] | use Current | [character 1] | <coin icon> | price 50 | [character 2] | <coin icon> | price 100 | [character 3] | <coin icon> | price 150", View);
         Do("character 3");
         Assert.Equal(120, Static._coin);
-        Assert.Contains("price 150", Screen);
+        Assert.Contains("price 150", View);
 
         Do("character 2");
-        Assert.Contains("coins 20 | best 0", Screen);
-        Assert.Contains("character shop: coins 20 |", Screen);
-        Assert.Contains("[character 2] | use Use | [character 3]", Screen);
+        Assert.Contains("coins 20 | best 0", View);
+        Assert.Contains("character shop: coins 20 |", View);
+        Assert.Contains("[character 2] | use Use | [character 3]", View);
         Assert.True(Saved()["CharacterList"][2].AsBool);
         Assert.Equal(20, Saved()["Coin"].AsInt);
 
         Do("character 2");
-        Assert.DoesNotContain("character shop", Screen);
-        Assert.Contains("character c3_head", Screen);
+        Assert.DoesNotContain("character shop", View);
+        Assert.Contains("character c3_head", View);
         Assert.Equal(2, Saved()["SelectedCharacter"].AsInt);
         Do("characters");
-        Assert.Contains("[character 0] | use Use | [character 1] | <coin icon> | price 50 | [character 2] | use Current", Screen);
+        Assert.Contains("[character 0] | use Use | [character 1] | <coin icon> | price 50 | [character 2] | use Current", View);
         Do("back", "start", "touch 400 300");
         Assert.Equal("c3_head", NewestBall.GetComponent<SpriteRenderer>().sprite.name);
     }
@@ -124,18 +124,18 @@ public class ShopTests : Fixture
         StartGame(coins: 250);
 
         Do("backgrounds", "background 3");
-        Assert.Contains("background shop: coins 250 | <slot 0 bg1> | [background 0] | <selected> | <slot 1 bg2> | [background 1] | <lock> | price 100 | <coin icon> | <slot 2 bg3> | [background 2] | <lock> | price 200", Screen);
+        Assert.Contains("background shop: coins 250 | <slot 0 bg1> | [background 0] | <selected> | <slot 1 bg2> | [background 1] | <lock> | price 100 | <coin icon> | <slot 2 bg3> | [background 2] | <lock> | price 200", View);
         Assert.Equal(250, Static._coin);
 
         Do("background 1");
-        Assert.Contains("background shop: coins 150 | <slot 0 bg1> | [background 0] | <selected> | <slot 1 bg2> | [background 1] | <slot 2 bg3>", Screen);
+        Assert.Contains("background shop: coins 150 | <slot 0 bg1> | [background 0] | <selected> | <slot 1 bg2> | [background 1] | <slot 2 bg3>", View);
         Assert.True(Saved()["BackList"][1].AsBool);
 
         Do("background 1");
-        Assert.DoesNotContain("background shop", Screen);
-        Assert.Contains("background bg2", Screen);
+        Assert.DoesNotContain("background shop", View);
+        Assert.Contains("background bg2", View);
         Do("backgrounds");
-        Assert.Contains("[background 0] | <slot 1 bg2> | [background 1] | <selected> | <slot 2 bg3>", Screen);
+        Assert.Contains("[background 0] | <slot 1 bg2> | [background 1] | <selected> | <slot 2 bg3>", View);
         Assert.Equal(1, Saved()["SelectedBack"].AsInt);
     }
 
@@ -145,13 +145,13 @@ public class ShopTests : Fixture
         StartGame();
 
         Do("settings");
-        Assert.Contains("settings panel: [sound] | <icon sound on> | [email] | [facebook] | [rate]", Screen);
+        Assert.Contains("settings panel: [sound] | <icon sound on> | [email] | [facebook] | [rate]", View);
         Do("sound");
-        Assert.Contains("<icon sound off>", Screen);
+        Assert.Contains("<icon sound off>", View);
         Assert.Equal(0f, AudioListener.volume);
         Assert.False(Saved()["IsSoundOn"].AsBool);
         Do("sound");
-        Assert.Contains("<icon sound on>", Screen);
+        Assert.Contains("<icon sound on>", View);
         Assert.Equal(1f, AudioListener.volume);
         Assert.True(Saved()["IsSoundOn"].AsBool);
     }
@@ -167,14 +167,14 @@ public class ShopTests : Fixture
         NewRun();
         StartGame();
 
-        Assert.Contains("shown: <coin counter> | coins 50 | best 9", Screen);
-        Assert.Contains("character c2_head | background bg2", Screen);
+        Assert.Contains("shown: <coin counter> | coins 50 | best 9", View);
+        Assert.Contains("character c2_head | background bg2", View);
         Do("characters");
-        Assert.Contains("[character 1] | use Current", Screen);
+        Assert.Contains("[character 1] | use Current", View);
         Do("back", "backgrounds");
-        Assert.Contains("[background 1] | <selected>", Screen);
+        Assert.Contains("[background 1] | <selected>", View);
         Do("back", "settings");
-        Assert.Contains("<icon sound off>", Screen);
+        Assert.Contains("<icon sound off>", View);
     }
 }
 

@@ -9,9 +9,9 @@ public class PlayTests : Fixture
     {
         StartGame(coins: 7, best: 12);
 
-        Assert.Contains("shown: <coin counter> | coins 7 | best 12\n", Screen);
-        Assert.Contains("start panel: ", Screen);
-        Assert.Equal(720, UnityEngine.Screen.width);
+        Assert.Contains("shown: <coin counter> | coins 7 | best 12\n", View);
+        Assert.Contains("start panel: ", View);
+        Assert.Equal(720, Screen.width);
         string banner = Output.ToString().Split('\n').Last(l => l.Contains("SmartBanner"));
         Assert.EndsWith("(SmartBanner, Bottom) shown", banner);
     }
@@ -30,8 +30,8 @@ public class PlayTests : Fixture
 
         Assert.Equal((0, 0, 0), (Static._score, Static._throwCount, Static._wind));
         Assert.NotEqual(before.ToString(), Goal.ToString());
-        Assert.Contains("score 0 | [pause]", Screen);
-        Assert.DoesNotContain("start panel", Screen);
+        Assert.Contains("score 0 | [pause]", View);
+        Assert.DoesNotContain("start panel", View);
         Assert.Contains("Ad: interstitial ADMOB_INTERSTITIAL_UNIT_ID loaded", Output.ToString());
     }
 
@@ -55,7 +55,7 @@ public class PlayTests : Fixture
         Assert.Equal(1, Static._throwCount);
         Assert.Equal("Throw", Main._zombie.GetComponent<Animator>().state);
         Assert.Contains("AudioSource.Play throw sound", Output.ToString());
-        Assert.DoesNotContain("aim dots", Screen);
+        Assert.DoesNotContain("aim dots", View);
 
         Static._wind = 2;
         Do("touch 400 300", "drag 500 400", "release 500 400");
@@ -76,7 +76,7 @@ public class PlayTests : Fixture
         Assert.DoesNotContain("combo", scored);
         Assert.Equal((1, 1), (Static._combo, Static._comboScore));
         Assert.Equal((1, 3), (Saved()["Coin"].AsInt, Static._score));
-        Assert.DoesNotContain("Clean Shot", Screen);
+        Assert.DoesNotContain("Clean Shot", View);
     }
 
     [Fact]
@@ -125,7 +125,7 @@ public class PlayTests : Fixture
         Do("enter top", "enter bottom", "exit bottom");
         Assert.Equal(0, Static._score);
         Do("hit floor", "wait 0.6");
-        Assert.Contains("end panel", Screen);
+        Assert.Contains("end panel", View);
     }
 
     [Fact]
@@ -134,9 +134,9 @@ public class PlayTests : Fixture
         StartGame(best: 4);
         Do("start");
         Score();
-        Assert.Contains("best 4", Screen);
+        Assert.Contains("best 4", View);
         Score();
-        Assert.Contains("best 6", Screen);
+        Assert.Contains("best 6", View);
         for (int i = 0; i < 80 && (Static._score <= 10 || Static._wind == 0); i++)
         {
             Assert.Equal(0, Static._wind);
@@ -146,8 +146,8 @@ public class PlayTests : Fixture
         Assert.InRange(Static._wind, -3, 3);
         Assert.NotEqual(0, Static._wind);
         string arrows = Static._wind < 0 ? "wind <" : "wind >";
-        Assert.Equal(Mathf.Abs(Static._wind), Screen.Split(" | ").Count(s => s.StartsWith(arrows + " strong")));
-        Assert.Equal(3, Screen.Split(" | ").Count(s => s.StartsWith(arrows)));
+        Assert.Equal(Mathf.Abs(Static._wind), View.Split(" | ").Count(s => s.StartsWith(arrows + " strong")));
+        Assert.Equal(3, View.Split(" | ").Count(s => s.StartsWith(arrows)));
     }
 }
 
@@ -172,7 +172,7 @@ public class GoalTests : Fixture
             Assert.NotEqual(before.ToString(), Goal.ToString());
             Assert.InRange(Goal.x, 0.5f, 2f);
             Assert.InRange(Goal.y, -1f, 3.35f);
-            shown += Screen.Contains("coin at") ? 1 : 0;
+            shown += View.Contains("coin at") ? 1 : 0;
         }
         Assert.InRange(shown, 1, moves - 1);
     }
@@ -197,7 +197,7 @@ public class GoalTests : Fixture
     {
         StartGame();
         Do("start");
-        for (int i = 0; i < 40 && !Screen.Contains("coin at"); i++)
+        for (int i = 0; i < 40 && !View.Contains("coin at"); i++)
         {
             Score();
         }
@@ -205,14 +205,14 @@ public class GoalTests : Fixture
         Throw();
 
         Do("enter coin");
-        Assert.DoesNotContain("coin at", Screen);
-        Assert.Contains("<flying coin>", Screen);
+        Assert.DoesNotContain("coin at", View);
+        Assert.Contains("<flying coin>", View);
         Assert.Equal(coins, Static._coin);
 
         Do("wait 1.1");
         Assert.Equal(coins + 1, Static._coin);
         Assert.Equal(coins + 1, Saved()["Coin"].AsInt);
-        Assert.DoesNotContain("<flying coin>", Screen);
+        Assert.DoesNotContain("<flying coin>", View);
     }
 }
 
@@ -227,11 +227,11 @@ public class EndTests : Fixture
         Throw();
 
         Do("hit floor");
-        Assert.DoesNotContain("end panel", Screen);
+        Assert.DoesNotContain("end panel", View);
         Do("wait 0.6");
 
-        Assert.Contains("end panel: title Game Over | <bobbing ball> | score 3 | coins 1 | best 3 | new record New Record! | [retry]", Screen);
-        Assert.DoesNotContain("[pause]", Screen);
+        Assert.Contains("end panel: title Game Over | <bobbing ball> | score 3 | coins 1 | best 3 | new record New Record! | [retry]", View);
+        Assert.DoesNotContain("[pause]", View);
         Assert.Equal(3, Saved()["BestScore"].AsInt);
         Assert.Contains("Report score success", Output.ToString());
         Do("leaderboard");
@@ -248,7 +248,7 @@ public class EndTests : Fixture
 
         Do("enter wall");
 
-        Assert.Contains("end panel: title Game Over | <bobbing ball> | score 3 | coins 1 | best 10 | [retry]", Screen);
+        Assert.Contains("end panel: title Game Over | <bobbing ball> | score 3 | coins 1 | best 10 | [retry]", View);
         Assert.Equal(10, Saved()["BestScore"].AsInt);
         Assert.Equal(GameType.End, Static._gameType);
     }
@@ -264,8 +264,8 @@ public class EndTests : Fixture
 
         Do("retry");
 
-        Assert.DoesNotContain("end panel", Screen);
-        Assert.Contains("score 0 | [pause]", Screen);
+        Assert.DoesNotContain("end panel", View);
+        Assert.Contains("score 0 | [pause]", View);
         Assert.Equal((0, 0, GameType.Running), (Static._score, Static._throwCount, Static._gameType));
         Score();
         Assert.Equal(3, Static._score);
