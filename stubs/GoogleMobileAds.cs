@@ -28,19 +28,16 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize MediumRectangle = new AdSize("MediumRectangle", 300, 250);
-        public static readonly AdSize SmartBanner = new AdSize("SmartBanner", -1, -2);
+        public static readonly AdSize MediumRectangle = new AdSize("MediumRectangle", 250);
+        public static readonly AdSize SmartBanner = new AdSize("SmartBanner", -2);
 
         private readonly string _name;
 
-        private AdSize(string name, int width, int height)
+        private AdSize(string name, int height)
         {
             _name = name;
-            Width = width;
             Height = height;
         }
-
-        public int Width { get; }
 
         public int Height { get; }
 

@@ -376,9 +376,9 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => _keysUp.Contains(key);
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WebGLPlayer }
+    public enum RuntimePlatform { Android, WebGLPlayer }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
