@@ -34,6 +34,10 @@ namespace UnityEngine
 
         internal Object Clone() => (Object)MemberwiseClone();
 
+        /// <summary>
+        /// Copies the object, its components and its children; references between the copied
+        /// parts are not pointed at the copies here.
+        /// </summary>
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             GameObject copy = null;
