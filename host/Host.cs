@@ -152,7 +152,7 @@ public static class Host
     /// </summary>
     public static string Show()
     {
-        var screen = new StringBuilder("-- screen --\n");
+        var panels = new List<string>();
         var shown = new List<string>();
         foreach (Transform item in Children(GameObject.Find("Canvas").transform).Where(t => t.gameObject.activeSelf))
         {
@@ -162,10 +162,9 @@ public static class Host
             }
             else
             {
-                screen.AppendLine(item.name + ": " + string.Join(" | ", Children(item).SelectMany(Describe)));
+                panels.Add(item.name + ": " + string.Join(" | ", Children(item).SelectMany(Describe)));
             }
         }
-        screen.Insert(13, "shown: " + string.Join(" | ", shown) + "\n");
 
         var main = (MainScript)Object.FindObjectOfType(typeof(MainScript));
         var play = new List<string>
@@ -191,6 +190,8 @@ public static class Host
         {
             play.Add("time stopped");
         }
+        var screen = new StringBuilder("-- screen --\n").AppendLine("shown: " + string.Join(" | ", shown));
+        panels.ForEach(panel => screen.AppendLine(panel));
         return screen.AppendLine("play: " + string.Join(" | ", play)).ToString();
     }
 

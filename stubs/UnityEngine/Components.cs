@@ -15,7 +15,7 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public RenderTexture targetTexture;
 
-        public static Camera main => (Camera)Engine._objects.Where(g => g && g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c);
+        public static Camera main => Engine.ActiveComponents().OfType<Camera>().FirstOrDefault(c => c && c.tag == "MainCamera");
 
         /// <summary>
         /// An orthographic camera: the screen's centre is the camera's position.
@@ -98,6 +98,8 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
+        private static readonly byte[] PngSignature = { 137, 80, 78, 71, 13, 10, 26, 10 };
+
         public Texture2D(int width, int height)
         {
             this.width = width;
@@ -128,7 +130,7 @@ namespace UnityEngine
                 zlib.Write(new byte[(width * 3 + 1) * height]);
             }
             var png = new MemoryStream();
-            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            png.Write(PngSignature);
             WriteChunk(png, "IHDR", BigEndian(width).Concat(BigEndian(height)).Concat(new byte[] { 8, 2, 0, 0, 0 }).ToArray());
             WriteChunk(png, "IDAT", pixels.ToArray());
             WriteChunk(png, "IEND", new byte[0]);
@@ -141,7 +143,7 @@ namespace UnityEngine
         /// </summary>
         internal void LoadImage(byte[] data)
         {
-            bool png = data.Length > 24 && data.Take(8).SequenceEqual(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            bool png = data.Length > 24 && data.Take(8).SequenceEqual(PngSignature);
             width = png ? ReadBigEndian(data, 16) : 8;
             height = png ? ReadBigEndian(data, 20) : 8;
         }

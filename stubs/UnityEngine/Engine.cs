@@ -25,7 +25,7 @@ namespace UnityEngine
         private static List<Coroutine> _routines = new List<Coroutine>();
         private static List<Object> _toDestroy = new List<Object>();
         private static Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
-        private static Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
+        private static Dictionary<(Type, string, int), MethodInfo> _methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static HashSet<KeyCode> _keysReleased = new HashSet<KeyCode>();
         private static string _nextScene;
 
@@ -49,7 +49,8 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / FrameTime)); i++)
+            int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
+            for (int i = 0; i < frames; i++)
             {
                 Frame();
             }
@@ -144,7 +145,9 @@ namespace UnityEngine
             return copy;
         }
 
-        internal static Object Find(Type type) => _objects.Where(g => g && g.activeInHierarchy).SelectMany(g => g._components).FirstOrDefault(c => type.IsInstanceOfType(c) && c);
+        internal static IEnumerable<Component> ActiveComponents() => _objects.Where(g => g && g.activeInHierarchy).SelectMany(g => g._components);
+
+        internal static Object Find(Type type) => ActiveComponents().FirstOrDefault(c => type.IsInstanceOfType(c) && c);
 
         internal static void Destroy(Object o)
         {
@@ -235,17 +238,17 @@ namespace UnityEngine
             }
         }
 
-        private static List<MonoBehaviour> Behaviours() => _objects.Where(g => g && g.activeInHierarchy).SelectMany(g => g._components).OfType<MonoBehaviour>().Where(b => b.enabled && b).ToList();
+        private static List<MonoBehaviour> Behaviours() => ActiveComponents().OfType<MonoBehaviour>().Where(b => b.enabled && b).ToList();
 
         internal static MethodInfo Method(Type type, string name, int parameters)
         {
-            if (!_methods.TryGetValue((type, name), out MethodInfo method))
+            if (!_methods.TryGetValue((type, name, parameters), out MethodInfo method))
             {
                 for (Type t = type; method == null && t != null; t = t.BaseType)
                 {
                     method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(m => m.Name == name && m.GetParameters().Length == parameters);
                 }
-                _methods[(type, name)] = method;
+                _methods[(type, name, parameters)] = method;
             }
             return method;
         }
