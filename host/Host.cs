@@ -40,6 +40,7 @@ public static class Host
     public static void Start(string dataFolder)
     {
         Application.persistentDataPath = dataFolder;
+        Directory.CreateDirectory(dataFolder);
         Screen.SetResolution(1080, 1920, true);
         Screen.dpi = 480f;
         Engine.RegisterScene("Intro", () => new GameObject("Intro").AddComponent<Intro>());

@@ -183,9 +183,9 @@ public class OutsideTests : Fixture
     [Fact]
     public void ShareWritesTheCaptureAndSendsItWithTheScore()
     {
+        Assert.False(Directory.Exists(Data));
         StartGame();
         Do("start");
-        Score();
         Throw();
         Do("enter wall", "share");
 
@@ -193,7 +193,7 @@ public class OutsideTests : Fixture
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
         Assert.Equal(new byte[] { 0, 0, 2, 208, 0, 0, 5, 0 }, png.Skip(16).Take(8));
         string intent = Output.ToString().Split("startActivity ").Last();
-        Assert.Contains("setAction(android.intent.action.SEND).putExtra(android.intent.extra.TEXT, I've got 3 score.", intent);
+        Assert.Contains("setAction(android.intent.action.SEND).putExtra(android.intent.extra.TEXT, I've got 0 score.", intent);
         Assert.Contains("putExtra(android.intent.extra.STREAM, android.net.Uri(file://" + Data + "/image.png)).setType(image/*)", intent);
     }
 
