@@ -41,6 +41,7 @@ public class MainScript : MonoBehaviour
         Static._backList[0] = true;
 
         Static.LoadUserData();
+        AudioListener.volume = Static._isSoundOn ? 1f : 0f;
 
         GameUIObject.Instance._bestScore.text = Static._bestScore.ToString("N0");
         GameUIObject.Instance._coin.text = Static._coin.ToString("N0");  

@@ -175,6 +175,7 @@ public class ShopTests : Fixture
         Assert.Contains("[background 1] | <selected>", View);
         Do("back", "settings");
         Assert.Contains("<icon sound off>", View);
+        Assert.Equal(0f, AudioListener.volume);
     }
 }
 
