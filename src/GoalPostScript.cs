@@ -67,6 +67,8 @@ public class GoalPostScript : MonoBehaviour
                     float x = UnityEngine.Random.Range(50, 200);
                     float y = UnityEngine.Random.Range(-100, 335);
 
+                    // A running slide stops first, so it cannot move the goal off its new spot.
+                    _seq.Kill();
                     transform.DOScale(new Vector3(0, 0, 1), 0.15f);
                     _doubleLine.SetActive(false);
                     transform.DOMove(new Vector3(x / 100, y / 100, 0), 0).SetDelay(0.15f);

@@ -77,9 +77,8 @@ public class PostBottomScript : MonoBehaviour
                 }
                 else
                 {
-                    // Points added are 3 but the pop-up shows 3 plus comboScore, so the two can
-                    // differ once a combo is running.
-                    Static._score += 3;
+                    // Clean shot: 3 plus the combo score, as the pop-up shows.
+                    Static._score += (3 + Static._comboScore);
                     score = (3 + Static._comboScore);
                     Static._coin++;
                     GameUIObject.Instance._coin.text = Static._coin.ToString("N0");

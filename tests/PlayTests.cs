@@ -77,6 +77,7 @@ public class PlayTests : Fixture
         Assert.Equal((1, 1), (Static._combo, Static._comboScore));
         Assert.Equal((1, 3), (Saved()["Coin"].AsInt, Static._score));
         Assert.DoesNotContain("Clean Shot", View);
+        Assert.Contains("score 7 | [pause] | clean shot Clean Shot! | points + 4 | combo Combo +1", Score());
     }
 
     [Fact]
@@ -136,7 +137,7 @@ public class PlayTests : Fixture
         Score();
         Assert.Contains("best 4", View);
         Score();
-        Assert.Contains("best 6", View);
+        Assert.Contains("best 7", View);
         for (int i = 0; i < 80 && (Static._score <= 10 || Static._wind == 0); i++)
         {
             Assert.Equal(0, Static._wind);
@@ -190,6 +191,13 @@ public class GoalTests : Fixture
             bool sideways = Goal.x != before.x, upAndDown = Goal.y != before.y;
             Assert.Equal((i % 10 == 0, i == 25), (sideways, upAndDown));
         }
+
+        // Scored during the slide: the goal stays where it jumped to.
+        Throw();
+        Do("enter top", "enter bottom", "exit bottom", "exit goal", "wait 0.5");
+        Vector3 jumped = Goal;
+        Do("wait 1");
+        Assert.Equal(jumped.ToString(), Goal.ToString());
     }
 
     [Fact]
