@@ -26,6 +26,7 @@ public class DGPicture : MonoBehaviour
 
 	private static int loadingCount = 0;
 	private Texture2D _texture;
+	private Sprite _sprite;
 	private Action _callback;
 	private Action _loadFunction;
 	private bool isLoading;
@@ -41,7 +42,7 @@ public class DGPicture : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs a load deferred by SetPicture while the object was inactive.
+	/// Runs a load deferred by SetPicture while the object was inactive, or one that deactivation cancelled.
 	/// </summary>
 	void OnEnable()
 	{
@@ -76,6 +77,8 @@ public class DGPicture : MonoBehaviour
 
 		if (gameObject.activeInHierarchy)
 		{
+			// A load that deactivation cancels runs again from OnEnable.
+			_loadFunction = () => StartCoroutine(LoadTexture(type, url, gameObject, _texture));
 			StartCoroutine(LoadTexture(type, url, gameObject, _texture));
 		}
 		else
@@ -105,7 +108,7 @@ public class DGPicture : MonoBehaviour
 	/// </summary>
 	IEnumerator LoadTexture(ImageType type, string url, GameObject obj, Texture2D texture)
 	{
-		while (loadingCount > maxLoading && isLoading)
+		while (loadingCount >= maxLoading && !isLoading)
 			yield return new WaitForSeconds(0.1f);
 
 		isLoading = true;
@@ -136,7 +139,11 @@ public class DGPicture : MonoBehaviour
 		else
 		{
 			// An 8x8 texture is treated as unreadable image data; it is neither cached nor shown.
-			if (www.texture.width == 8 && www.texture.height == 8)
+			// Each read of www.texture makes a new texture, so the one read for the check is released.
+			Texture2D probe = www.texture;
+			bool unsupported = probe.width == 8 && probe.height == 8;
+			Destroy(probe);
+			if (unsupported)
 			{
 				Debug.Log("unsupported file");
 			}
@@ -149,10 +156,19 @@ public class DGPicture : MonoBehaviour
 
 				yield return new WaitForEndOfFrame();
 
+				// The previous load's picture is released before it is replaced.
+				if (_texture != null)
+				{
+					Destroy(_sprite);
+					Destroy(_texture);
+				}
+
 				// The 4x4 size is replaced by LoadImageIntoTexture.
 				texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+				_texture = texture;
 				www.LoadImageIntoTexture(texture);
 				Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f, 1f);
+				_sprite = sprite;
 
 				if (type == ImageType.Image)
 					obj.GetComponent<Image>().sprite = sprite;

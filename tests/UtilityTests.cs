@@ -207,6 +207,45 @@ public class UtilityTests : Fixture
     }
 
     [Fact]
+    public void OnALowMemoryDeviceAtMostFivePicturesLoadAtOnce()
+    {
+        SystemInfo.systemMemorySize = 512;
+        using var server = new Server(new Texture2D(3, 2).EncodeToPNG());
+        int calls = 0;
+
+        for (int i = 0; i < 6; i++)
+        {
+            new GameObject("Picture", typeof(Image)).AddComponent<DGPicture>().SetPicture(ImageType.Image, server.Url + i + ".png", () => calls++);
+        }
+        SpinWait.SpinUntil(() => server.Requests.Count >= 5, 5000);
+        Thread.Sleep(300);
+        Assert.Equal(5, server.Requests.Count);
+
+        RunUntil(() => calls == 6);
+        Assert.Equal(6, server.Requests.Count);
+    }
+
+    [Fact]
+    public void ALoadCutByDeactivationRunsAgainAndTheNextLoadReleasesTheOldPicture()
+    {
+        using var server = new Server(new Texture2D(3, 2).EncodeToPNG());
+        var picture = new GameObject("Picture", typeof(Image)).AddComponent<DGPicture>();
+        int calls = 0;
+
+        picture.SetPicture(ImageType.Image, server.Url + "a.png", () => calls++);
+        picture.gameObject.SetActive(false);
+        picture.gameObject.SetActive(true);
+        RunUntil(() => calls == 1);
+        Sprite first = picture.GetComponent<Image>().sprite;
+        picture.SetPicture(ImageType.Image, server.Url + "b.png", () => calls++);
+        RunUntil(() => calls == 2);
+        Engine.Frame();
+
+        Assert.True(first == null && first.texture == null);
+        Assert.True(picture.GetComponent<Image>().sprite != null);
+    }
+
+    [Fact]
     public void IncreaseUiNumberCountsUpToTheMaximum()
     {
         var text = new GameObject("Score").AddComponent<Text>();
