@@ -85,7 +85,7 @@ public class DGMisc
         return
             Regex.Replace(
                 value,
-                @"\\u(?<Value>[a-zA-Z0-9]{4})",
+                @"\\u(?<Value>[a-fA-F0-9]{4})",
                 m =>
                 {
                     return ((char)int.Parse(m.Groups["Value"].Value, NumberStyles.HexNumber)).ToString();
@@ -140,13 +140,16 @@ public class DGMisc
 
     #region Random
 
+    // One generator for every call: generators made within the same tick would share a seed.
+    private static readonly System.Random _random = new System.Random();
+
     /// <summary>
     /// 최대 숫자 6자리의 난수를 반환
     /// </summary>
     /// <returns></returns>
     public static int SafeRandom()
     {
-        System.Random errorRandom = new System.Random();
+        System.Random errorRandom = _random;
         int seed_seed_A = errorRandom.Next();
         int seed_seed_B = errorRandom.Next();
         int value = errorRandom.Next();
@@ -162,7 +165,7 @@ public class DGMisc
 
     public static int RandomRange(int min, int max)
     {
-        System.Random errorRandom = new System.Random();
+        System.Random errorRandom = _random;
         return errorRandom.Next(min, max);
     }
 
