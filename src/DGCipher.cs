@@ -64,6 +64,10 @@ public class DGCipher
             {
                 alg.Clear();
             }
+            if (encryptor != null)
+            {
+                encryptor.Dispose();
+            }
         }
 
         return DGMisc.byte2Hex(outBlock);
@@ -98,6 +102,10 @@ public class DGCipher
             if (alg != null)
             {
                 alg.Clear();
+            }
+            if (decryptor != null)
+            {
+                decryptor.Dispose();
             }
         }
 

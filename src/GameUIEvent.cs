@@ -294,9 +294,10 @@ public class GameUIEvent : MonoBehaviour
     public void OnShare()
     {
         // Captures the main camera at full screen size, with the score filling {0} in _shareText.
-        DGNative.ShareImageNative(
-            string.Format(Define._shareText, Static._score),
-            DGNative.Capture(Camera.main, Screen.width, Screen.height));
+        Texture2D capture = DGNative.Capture(Camera.main, Screen.width, Screen.height);
+        DGNative.ShareImageNative(string.Format(Define._shareText, Static._score), capture);
+        // The capture is written to the shared file by now, so its texture is released.
+        Destroy(capture);
     }
 
     public void OnLeaderboard()

@@ -24,6 +24,10 @@ public class InterstitialAds : MonoBehaviour {
 
 	public void Init()
 	{
+		// Each round start makes a new interstitial, so the one before it is released.
+		if (adMobInterstitial != null)
+			adMobInterstitial.Destroy();
+
 		adMobInterstitial = new InterstitialAd(Define.AdMobInterstitialKey);
 
 		adMobInterstitial.OnAdClosed += OnAdClosed;

@@ -107,5 +107,7 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("Ad: " + _name + " closed");
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        public void Destroy() => Console.WriteLine("Ad: " + _name + " destroyed");
     }
 }
