@@ -79,7 +79,7 @@ public class DGPicture : MonoBehaviour
 		{
 			// A load that deactivation cancels runs again from OnEnable.
 			_loadFunction = () => StartCoroutine(LoadTexture(type, url, gameObject, _texture));
-			StartCoroutine(LoadTexture(type, url, gameObject, _texture));
+			_loadFunction();
 		}
 		else
 		{
