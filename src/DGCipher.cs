@@ -7,27 +7,27 @@ public class DGCipher
 {
     public const string XorKey = "XOR_KEY_PLACEHOLDER";
 
-    public static RijndaelManaged CreateJigndael()
+    public static RijndaelManaged CreateRijndael()
     {
         string key = "PLACEHOLDER_KEY1";
         string iv = "fedcba9876543210";
 
-        RijndaelManaged jigndael = new RijndaelManaged();
+        RijndaelManaged rijndael = new RijndaelManaged();
 
-        jigndael.Mode = CipherMode.CBC;
-        jigndael.Padding = PaddingMode.PKCS7;
-        jigndael.KeySize = 128;
-        jigndael.BlockSize = 128;
-        jigndael.Key = Encoding.UTF8.GetBytes(key);
-        jigndael.IV = Encoding.UTF8.GetBytes(iv);
+        rijndael.Mode = CipherMode.CBC;
+        rijndael.Padding = PaddingMode.PKCS7;
+        rijndael.KeySize = 128;
+        rijndael.BlockSize = 128;
+        rijndael.Key = Encoding.UTF8.GetBytes(key);
+        rijndael.IV = Encoding.UTF8.GetBytes(iv);
 
-        return jigndael;
+        return rijndael;
     }
     
     public static string EncryptParam(string text)
     {
-        string xorString = DGMisc.EncodeBase64(text);
-        string result = EncryptAES(xorString);
+        string base64String = DGMisc.EncodeBase64(text);
+        string result = EncryptAES(base64String);
 
         return result;
     }
@@ -36,7 +36,7 @@ public class DGCipher
 
     public static string EncryptAES(string text)
     {
-        RijndaelManaged alg = CreateJigndael();
+        RijndaelManaged alg = CreateRijndael();
 
         byte[] outBlock = null;
         ICryptoTransform encryptor = null;
@@ -75,7 +75,7 @@ public class DGCipher
 
     public static string DecryptAES(string text)
     {
-        RijndaelManaged alg = CreateJigndael();
+        RijndaelManaged alg = CreateRijndael();
 
         byte[] outBlock = null;
         ICryptoTransform decryptor = null;
