@@ -62,10 +62,8 @@ public class DGMisc
     public static string EncodeNonAsciiCharacters(string value)
     {
         StringBuilder sb = new StringBuilder();
-        char c;
-        foreach (var cur in value)
+        foreach (char c in value)
         {
-            c = cur;
             if (c > 127)
             {
                 // This character is too big for ASCII
@@ -149,15 +147,14 @@ public class DGMisc
     /// <returns></returns>
     public static int SafeRandom()
     {
-        System.Random errorRandom = _random;
-        int seed_seed_A = errorRandom.Next();
-        int seed_seed_B = errorRandom.Next();
-        int value = errorRandom.Next();
+        int seedA = _random.Next();
+        int seedB = _random.Next();
+        int value = _random.Next();
 
         // 우연히 시드랜덤이 같은 값이 나올 시 millisecond 추가 코드
-        if (seed_seed_A == seed_seed_B)
+        if (seedA == seedB)
         {
-            value = errorRandom.Next() + System.DateTime.Now.Millisecond;
+            value = _random.Next() + System.DateTime.Now.Millisecond;
         }
 
         return value % 1000000;
@@ -165,8 +162,7 @@ public class DGMisc
 
     public static int RandomRange(int min, int max)
     {
-        System.Random errorRandom = _random;
-        return errorRandom.Next(min, max);
+        return _random.Next(min, max);
     }
 
     public static IList<T> ShuffleListObject<T>(IList<T> list)
