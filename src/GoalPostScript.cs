@@ -249,14 +249,13 @@ public class GoalPostScript : MonoBehaviour
     }
 
     /// <summary>
-    /// The x and y names are swapped, but Atan2 is given (y difference, x difference), so this
-    /// returns the usual angle in degrees; for example (1,1) gives 45.
+    /// Returns the angle in degrees from pos1 to pos2; for example a step of (1,1) gives 45.
     /// </summary>
     float getAngle(Vector3 pos1, Vector3 pos2)
     {
-        float dy = pos2.x - pos1.x;
-        float dx = pos2.y - pos1.y;
-        float theta = Mathf.Atan2(dx, dy);
+        float dx = pos2.x - pos1.x;
+        float dy = pos2.y - pos1.y;
+        float theta = Mathf.Atan2(dy, dx);
         float angle = theta * 180 / Mathf.PI;
         return angle;
     }

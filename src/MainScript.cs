@@ -180,9 +180,9 @@ public class MainScript : MonoBehaviour
 
     float getAngle(Vector3 pos1, Vector3 pos2)
     {
-        float dy = pos2.x - pos1.x;
-        float dx = pos2.y - pos1.y;
-        float theta = Mathf.Atan2(dx, dy);
+        float dx = pos2.x - pos1.x;
+        float dy = pos2.y - pos1.y;
+        float theta = Mathf.Atan2(dy, dx);
         float angle = theta * 180 / Mathf.PI;
         return angle;
     }
