@@ -162,7 +162,7 @@ public class GoalPostScript : MonoBehaviour
 
             if (UnityEngine.Random.Range(1, 100) > 50)
             {
-                seq.Append(transform.DOMoveY(3.35f, tempDistY1 * duration).SetEase(Ease.Linear));
+                seq.Append(transform.DOMoveY(tempEndY, tempDistY1 * duration).SetEase(Ease.Linear));
                 seq.Append(transform.DOMoveY(-1, 6f).SetEase(Ease.Linear));
                 seq.Append(transform.DOMoveY(tempStartY, (Mathf.Abs(tempStartY - -1)) * duration).SetEase(Ease.Linear));
                 seq.SetLoops(-1);
@@ -172,8 +172,8 @@ public class GoalPostScript : MonoBehaviour
                 tempDistY1 = -1 - transform.position.y;
 
                 seq.Append(transform.DOMoveY(-1, Mathf.Abs(tempDistY1) * duration).SetEase(Ease.Linear));
-                seq.Append(transform.DOMoveY(3.35f, 6f).SetEase(Ease.Linear));
-                seq.Append(transform.DOMoveY(tempStartY, (Mathf.Abs(tempStartY - 3.35f)) * duration).SetEase(Ease.Linear));
+                seq.Append(transform.DOMoveY(tempEndY, 6f).SetEase(Ease.Linear));
+                seq.Append(transform.DOMoveY(tempStartY, (Mathf.Abs(tempStartY - tempEndY)) * duration).SetEase(Ease.Linear));
                 seq.SetLoops(-1);                
             }
 
@@ -193,7 +193,7 @@ public class GoalPostScript : MonoBehaviour
 
             if (UnityEngine.Random.Range(1, 100) > 50)
             {
-                seq.Append(transform.DOMoveX(2f, tempDistX1 * duration).SetEase(Ease.Linear));
+                seq.Append(transform.DOMoveX(tempEndX, tempDistX1 * duration).SetEase(Ease.Linear));
                 seq.Append(transform.DOMoveX(0.5f, 3f).SetEase(Ease.Linear));
                 seq.Append(transform.DOMoveX(tempStartX, (Mathf.Abs(tempStartX - 0.5f)) * duration).SetEase(Ease.Linear));
                 seq.SetLoops(-1);
@@ -203,8 +203,8 @@ public class GoalPostScript : MonoBehaviour
                 tempDistX1 = 0.5f - transform.position.x;
 
                 seq.Append(transform.DOMoveX(0.5f, Mathf.Abs(tempDistX1) * duration).SetEase(Ease.Linear));
-                seq.Append(transform.DOMoveX(2f, 3f).SetEase(Ease.Linear));
-                seq.Append(transform.DOMoveX(tempStartX, (Mathf.Abs(tempStartX - 2f)) * duration).SetEase(Ease.Linear));
+                seq.Append(transform.DOMoveX(tempEndX, 3f).SetEase(Ease.Linear));
+                seq.Append(transform.DOMoveX(tempStartX, (Mathf.Abs(tempStartX - tempEndX)) * duration).SetEase(Ease.Linear));
                 seq.SetLoops(-1);
             }
         }
