@@ -99,7 +99,7 @@ public class MainScript : MonoBehaviour
 
         // The ball is held in place with FreezeAll until release; later gestures take the last
         // child of _balls as the current ball.
-        GameObject tempBall = Instantiate(_ball, Static._ballPos, Quaternion.identity) as GameObject;
+        GameObject tempBall = Instantiate(_ball, Static._ballPos, Quaternion.identity);
         tempBall.transform.SetParent(_balls);
         tempBall.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezeAll;
 

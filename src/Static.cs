@@ -53,9 +53,7 @@ public class Static
     public static void SaveUserData()
     {
         // Always starts from an empty object, so each save fully replaces the stored data.
-        string decryptJsonString = "{}";
-
-        var obj = JSON.Parse(decryptJsonString);
+        var obj = JSON.Parse("{}");
 
         obj["Coin"].AsInt = _coin;
         obj["BestScore"].AsInt = _bestScore;
