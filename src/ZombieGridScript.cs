@@ -32,11 +32,11 @@ public class ZombieGridScript : MonoBehaviour
                     // The price is read back from the label ChangeImages wrote, so that label must
                     // hold a plain number; the "N0" group separator at 1000 or more would make
                     // int.Parse fail.
-                    int e = int.Parse(transform.GetChild(index).GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().text);
-                    if (Static._coin >= e)
+                    int coin = int.Parse(transform.GetChild(index).GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().text);
+                    if (Static._coin >= coin)
                     {
                         // Coins drop only when there are enough; otherwise the tap does nothing.
-                        Static._coin -= e;
+                        Static._coin -= coin;
                         GameUIObject.Instance._coin.text = Static._coin.ToString("N0");
                         GameUIObject.Instance._zombieShopCoin.text = Static._coin.ToString("N0");
                         Static._characterList[index] = true;
