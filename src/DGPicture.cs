@@ -75,22 +75,15 @@ public class DGPicture : MonoBehaviour
 
 		StartIndicator();
 
-		if (gameObject.activeInHierarchy)
+		// Coroutines cannot start on an inactive object, so the load waits for OnEnable; a load
+		// that deactivation cancels runs again from there too.
+		_loadFunction = () =>
 		{
-			// A load that deactivation cancels runs again from OnEnable.
-			_loadFunction = () => StartCoroutine(LoadTexture(type, url, gameObject, _texture));
-			_loadFunction();
-		}
-		else
-		{
-			// Coroutines cannot start on an inactive object, so the load waits for OnEnable.
-			_loadFunction = () =>
-			{
-				StartCoroutine(LoadTexture(type, url, gameObject, _texture));
-			};
+			StartCoroutine(LoadTexture(type, url, gameObject, _texture));
+		};
 
-			return;
-		}
+		if (gameObject.activeInHierarchy)
+			_loadFunction();
 	}
 
 	/// <summary>
