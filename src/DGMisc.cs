@@ -201,13 +201,11 @@ public class DGMisc
 
     public static void Shuffle<T>(T[] array)
     {
-        var random = new System.Random();
-
         int length = array.Length;
 
         while (length > 1)
         {
-            int next = random.Next(length--);
+            int next = _random.Next(length--);
 
             T tmp = array[length];
             array[length] = array[next];
